@@ -17,7 +17,7 @@ public class HeadBundleRedirect : BaseUnityPlugin
 
     void Start()
     {
-        Harmony.CreateAndPatchAll(typeof(HeadBundleRedirect), "HeadBundleRedirect");
+        new Harmony("HeadBundleRedirect").CreateClassProcessor(typeof(HeadBundleRedirect)).Patch();
         foreach(var manifest in Sideloader.Sideloader.Manifests.Values) TryLoadXML(manifest.manifestDocument);
     }
 
