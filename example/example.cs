@@ -11,8 +11,8 @@ var heads = new List<int> { 0 };
 for (int i = 0; i < args.Length; i += 2)
 {
     var manifest = new Sideloader.Manifest { manifestDocument = XDocument.Load(args[i]) };
-    string guid = manifest.manifestDocument.Root.Element("guid").Value;
-    Sideloader.Sideloader.Manifests[guid] = manifest;
+    string guid = manifest.manifestDocument.Root.Element("guid")?.Value;
+    Sideloader.Sideloader.Manifests[guid ?? args[i]] = manifest;
     int localSlot = 1000 + heads.Count;
     UniversalAutoResolver.LoadedResolutionInfo.Add(new ResolveInfo { GUID = guid, Slot = int.Parse(args[i + 1]), CategoryNo = ChaListDefine.CategoryNo.fo_head, LocalSlot = localSlot });
     heads.Add(localSlot);
